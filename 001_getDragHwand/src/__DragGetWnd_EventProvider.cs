@@ -1,0 +1,91 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+using System.Collections;
+
+
+namespace getDragHwand
+{
+    /// <summary>
+    /// Event Provider Class for __DragGetWnd
+    /// </summary>
+    internal sealed class __DragGetWnd_EventProvider : __DragGetWnd_Event, IDisposable
+    {
+        private IConnectionPointContainer m_ConnectionPointContainer;
+        private ArrayList m_aEventSinkHelpers;
+        private IConnectionPoint m_ConnectionPoint;
+
+        private void Init()
+        {
+            IConnectionPoint tmpConnectionPoint = null;
+            // This IID equals the __DragGetWnd GUID, so the connection point found delivers
+            // GetWndOK events.
+            Guid tmpIID = new Guid(0x0DDB186C, 0xEB88, 0x49C3, 0xAC, 0xA9, 0x28, 0x2E, 0xC5, 0x93, 0x3B, 0x31);
+            m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
+            m_ConnectionPoint = tmpConnectionPoint;
+            m_aEventSinkHelpers = new System.Collections.ArrayList();
+        }
+        public void add_GetWndOK(__DragGetWnd_GetWndOKEventHandler handler)
+        {
+            lock (this)
+            {
+                // The lookup is lazy. It runs on the first subscription and again after the last
+                // removal released the connection point.
+                if (m_ConnectionPoint == null)
+                {
+                    Init();
+                }
+                __DragGetWnd_SinkHelper tmpSinkHelper = new __DragGetWnd_SinkHelper();
+                int tmpCookie;
+                // Each handler gets its own sink and cookie. A handler added twice is advised
+                // twice and needs two removals.
+                m_ConnectionPoint.Advise(tmpSinkHelper, out tmpCookie);
+                tmpSinkHelper.m_dwCookie = tmpCookie;
+                tmpSinkHelper.m_GetWndOKDelegate = handler;
+                m_aEventSinkHelpers.Add(tmpSinkHelper);
+            }
+        }
+        public void remove_GetWndOK(__DragGetWnd_GetWndOKEventHandler handler)
+        {
+            lock (this)
+            {
+                // Null before the first add and after the last removal.
+                if (m_aEventSinkHelpers == null) return;
+                int tmpCount; tmpCount = m_aEventSinkHelpers.Count;
+                int i; i = 0;
+                if (0 < tmpCount)
+                {
+                    do
+                    {
+                        __DragGetWnd_SinkHelper tmpSinkHelper; tmpSinkHelper = (__DragGetWnd_SinkHelper)m_aEventSinkHelpers[i];
+                        // Only the first matching sink is removed per call.
+                        if (tmpSinkHelper.m_GetWndOKDelegate != null && tmpSinkHelper.m_GetWndOKDelegate.Equals(handler))
+                        {
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+                            // tmpCount was taken before RemoveAt, so 1 means the list is now
+                            // empty.
+                            if (tmpCount == 1)
+                            {
+                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
+                        }
+                        i++;
+                    }
+                    while (i < tmpCount);
+                }
+            }
+        }
+        public __DragGetWnd_EventProvider(object objectWithEvents)
+        {
+            m_ConnectionPointContainer = (IConnectionPointContainer)objectWithEvents;
+        }
+        public void Dispose()
+        {
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Runtime.InteropServices;
+
+namespace getDragHwand
+{
+    /// <summary>
+    /// COM Event Helper Class
+    /// </summary>
+    [ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public sealed class __DragGetWnd_SinkHelper : __DragGetWnd
+    {
+        public __DragGetWnd_GetWndOKEventHandler m_GetWndOKDelegate;
+        public int m_dwCookie;
+
+        /// <summary>
+        /// Called by the component through the connection point. When no delegate is attached, the
+        /// event is dropped without error.
+        /// </summary>
+        public void GetWndOK(int a, int b)
+        {
+            if (m_GetWndOKDelegate != null)
+            {
+                m_GetWndOKDelegate(a, b);
+            }
+        }
+
+        internal __DragGetWnd_SinkHelper()
+        {
+            m_dwCookie = 0;
+            m_GetWndOKDelegate = null;
+        }
+    }
+}
