@@ -20,5 +20,7 @@ namespace getDragHwand
       [MethodImpl(MethodImplOptions.InternalCall)]
       [return: MarshalAs(UnmanagedType.BStr)]
       public virtual extern string GetName([In, Out] ref int hand);
+
+      public virtual extern event __DragGetWnd_GetWndOKEventHandler GetWndOK;
     }
 }

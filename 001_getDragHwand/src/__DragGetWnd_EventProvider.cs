@@ -79,6 +79,11 @@ namespace getDragHwand
                 }
             }
         }
+        event __DragGetWnd_GetWndOKEventHandler __DragGetWnd_Event.GetWndOK
+        {
+            add { add_GetWndOK(value); }
+            remove { remove_GetWndOK(value); }
+        }
         public __DragGetWnd_EventProvider(object objectWithEvents)
         {
             m_ConnectionPointContainer = (IConnectionPointContainer)objectWithEvents;
