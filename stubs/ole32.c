@@ -172,7 +172,10 @@ void DragGetWnd_Drop(int x, int y)
     if (top && XResQueryClientIds(d, 1, &spec, &count, &ids) == Success)
     {
         for (long k = 0; k < count; k++)
-            if (XResGetClientPid(&ids[k]) > 0) pid = XResGetClientPid(&ids[k]);
+        {
+            pid_t client = XResGetClientPid(&ids[k]);
+            if (client > 0) pid = client;
+        }
         XResClientIdsDestroy(count, ids);
     }
     for (Sink *s = sinks, *next; s; s = next)
