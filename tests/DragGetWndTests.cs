@@ -94,6 +94,10 @@ namespace Tests
                 events.GetWndOK -= handler;
                 DragGetWnd_Drop(100, 250);
                 Assert.Equal(3, calls);
+                events.GetWndOK += handler;
+                ((IDisposable)events).Dispose();
+                DragGetWnd_Drop(100, 250);
+                Assert.Equal(3, calls);
             }
         }
 

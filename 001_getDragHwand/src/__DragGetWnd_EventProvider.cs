@@ -90,6 +90,21 @@ namespace getDragHwand
         }
         public void Dispose()
         {
+            lock (this)
+            {
+                // Sinks still advised are unadvised and the connection point is released, as after
+                // the last removal.
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (__DragGetWnd_SinkHelper tmpSinkHelper in m_aEventSinkHelpers)
+                    {
+                        m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }
