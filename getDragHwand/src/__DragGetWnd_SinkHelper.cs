@@ -15,11 +15,11 @@ namespace getDragHwand
         /// Called by the component through the connection point. When no delegate is attached, the
         /// event is dropped without error.
         /// </summary>
-        public void GetWndOK(int a, int b)
+        public void GetWndOK(int hwnd, int ProcessID)
         {
             if (m_GetWndOKDelegate != null)
             {
-                m_GetWndOKDelegate(a, b);
+                m_GetWndOKDelegate(hwnd, ProcessID);
             }
         }
 
