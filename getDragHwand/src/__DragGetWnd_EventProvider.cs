@@ -17,13 +17,10 @@ namespace getDragHwand
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
-            // This IID equals the __DragGetWnd GUID, so the connection point found delivers
-            // GetWndOK events.
-            Guid tmpIID = new Guid(0x0DDB186C, 0xEB88, 0x49C3, 0xAC, 0xA9, 0x28, 0x2E, 0xC5, 0x93, 0x3B, 0x31);
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = tmpConnectionPoint;
-            m_aEventSinkHelpers = new System.Collections.ArrayList();
+            // The connection point of __DragGetWnd delivers GetWndOK events.
+            Guid tmpIID = typeof(__DragGetWnd).GUID;
+            m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out m_ConnectionPoint);
+            m_aEventSinkHelpers = new ArrayList();
         }
         public void add_GetWndOK(__DragGetWnd_GetWndOKEventHandler handler)
         {
@@ -51,13 +48,13 @@ namespace getDragHwand
             {
                 // Null before the first add and after the last removal.
                 if (m_aEventSinkHelpers == null) return;
-                int tmpCount; tmpCount = m_aEventSinkHelpers.Count;
-                int i; i = 0;
+                int tmpCount = m_aEventSinkHelpers.Count;
+                int i = 0;
                 if (0 < tmpCount)
                 {
                     do
                     {
-                        __DragGetWnd_SinkHelper tmpSinkHelper; tmpSinkHelper = (__DragGetWnd_SinkHelper)m_aEventSinkHelpers[i];
+                        __DragGetWnd_SinkHelper tmpSinkHelper = (__DragGetWnd_SinkHelper)m_aEventSinkHelpers[i];
                         // Only the first matching sink is removed per call.
                         if (tmpSinkHelper.m_GetWndOKDelegate != null && tmpSinkHelper.m_GetWndOKDelegate.Equals(handler))
                         {
