@@ -23,10 +23,8 @@ namespace AxgetDragHwand
             if (ocx == null)
                 throw new AxHost.InvalidActiveXStateException("GetName", AxHost.ActiveXInvokeKind.MethodInvoke);
 
-            string ret;
             // hand is passed by ref, so the control can overwrite the caller's variable.
-            ret = ocx.GetName(ref hand);
-            return ret;
+            return ocx.GetName(ref hand);
         }
 
         protected override void CreateSink()
