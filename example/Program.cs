@@ -23,10 +23,7 @@ namespace Example
             var attribute = (ComEventInterfaceAttribute)Attribute.GetCustomAttribute(typeof(__DragGetWnd_Event), typeof(ComEventInterfaceAttribute));
             var events = (__DragGetWnd_Event)Activator.CreateInstance(attribute.EventProvider, control);
             events.GetWndOK += (hwnd, processID) =>
-            {
-                int hand = hwnd;
-                Console.WriteLine("hwnd {0}, process {1}, name {2}", hwnd, processID, control.GetName(ref hand));
-            };
+                Console.WriteLine("hwnd {0}, process {1}, name {2}", hwnd, processID, control.GetName(ref hwnd));
             DragGetWnd_Drop(int.Parse(args[0]), int.Parse(args[1]));
         }
     }
